@@ -60,10 +60,10 @@ tdRunning = Thread.CurrentThread;
 
 b4pdir = Path.GetDirectoryName(Assembly.GetExecutingAssembly( ).GetName().CodeBase);
 cPPC = "true";
-// CodeBase comes back as a "file:\" path, and its 6-character prefix is removed to get a plain
-// folder.
-if (b4pdir.StartsWith("file:\\")) {
-	  b4pdir = b4pdir.Remove(0,6);
+// CodeBase comes back as a "file:\" path (a "file:/" path under Mono), and its "file:" prefix and
+// a backslash after it are removed to get a plain folder.
+if (b4pdir.StartsWith("file:")) {
+	  b4pdir = b4pdir.Remove(0,5).TrimStart('\\');
 	  // cPPC is set to "false" only for a file path on a platform other than Windows CE.
 	  if (Environment.OSVersion.Platform != PlatformID.WinCE) cPPC = "false";
 	  }
