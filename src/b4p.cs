@@ -625,6 +625,12 @@ while(rowIndex <= rowCount) {
 result = "";
 ; // end of sub 'scd'
 } catch (Exception sm){
+// A read that fails part way still closes the file and frees the "_main_c1" key for the next
+// file sub.
+if (htStreams.Contains("_main_c1")) {
+   ((IStream) htStreams["_main_c1"]).Close();
+   htStreams.Remove("_main_c1");
+}
 ShowError(sm,"_main_scd");
 result = "";
 }

@@ -210,6 +210,9 @@ public class JobTests {
          Pick(p, "bad.csv");
          Assert.True(C<System.Windows.Forms.Timer>(p, "timer1").Enabled);
          Assert.Single(Application.OpenForms);
+         // The failed load releases its file, so the next load works.
+         Pick(p, "a.csv");
+         Assert.Equal("1", Cell(p, 1, 1));
       }, "a.csv", Scd("a", 12), "bad.csv", "12,9\nx\n");
       Assert.Contains("sub _main_scd.", Assert.Single(boxes));
 
