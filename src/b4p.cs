@@ -78,7 +78,7 @@ _globals();
 __main_app_start();
 // The message loop runs only when a form has been shown. Otherwise the program ends after
 // start-up.
-if (shownForm != null) Application.Run((Form) shownForm);
+if (shownForm != null) Application.Run(shownForm);
     } catch (Exception e) {
         MessageBox.Show("Error loading program.\n" + e.Message,"Basic4ppc",MessageBoxButtons.OK,MessageBoxIcon.Hand,MessageBoxDefaultButton.Button1);
     }
@@ -167,7 +167,7 @@ htStreams.Clear();
 foreach (DictionaryEntry pair in htControls) {
      object o = pair.Value;
       if (o is CEnhancedForm) {
-          if (o!=(object) mainForm)
+          if (o!=mainForm)
            ((Form) o).Close();
       } else if ( o is Timer) {
                   ((Timer) o).Enabled = false;
@@ -309,17 +309,17 @@ try{
 __main_frmscd.show();
 // Sizes are scaled against a 240-wide, 348-high reference layout. The height reference is the
 // screen height minus 52*scaleY.
-__main_panelscd.Width = (int)((double)(Screen.PrimaryScreen.Bounds.Width / fixX)*fixX);
-__main_panelscd.Height = (int)((double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY)*fixY);
+__main_panelscd.Width = (int)((Screen.PrimaryScreen.Bounds.Width / fixX)*fixX);
+__main_panelscd.Height = (int)(((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY)*fixY);
 // Example with a 480-pixel-wide screen and fixX = 1: the number column is 20*480/240 = 40, the
 // subject column is 200, the day column is 100 and the buttons are 110.
-numberWidth = ((double) (20 * (double)(Screen.PrimaryScreen.Bounds.Width / fixX) / 240)).ToString(cul);
-subjectWidth = ((double) (100 * (double)(Screen.PrimaryScreen.Bounds.Width / fixX) / 240)).ToString(cul);
-todayWidth = ((double) (50 * (double)(Screen.PrimaryScreen.Bounds.Width / fixX) / 240)).ToString(cul);
-buttonWidth = ((double) (55 * (double)(Screen.PrimaryScreen.Bounds.Width / fixX) / 240)).ToString(cul);
+numberWidth = (20 * (Screen.PrimaryScreen.Bounds.Width / fixX) / 240).ToString(cul);
+subjectWidth = (100 * (Screen.PrimaryScreen.Bounds.Width / fixX) / 240).ToString(cul);
+todayWidth = (50 * (Screen.PrimaryScreen.Bounds.Width / fixX) / 240).ToString(cul);
+buttonWidth = (55 * (Screen.PrimaryScreen.Bounds.Width / fixX) / 240).ToString(cul);
 // Example with a 640-pixel-high screen and scaleY = fixY = 1: the usable height is 588, so the row
 // height is 23*588/348 ≈ 38.9 and twelve rows take about 466 pixels.
-rowHeight = ((double) (23 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348)).ToString(cul);
+rowHeight = (23 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348).ToString(cul);
 // The sizes are kept as strings formatted with the en-US culture and parsed back with the same
 // culture. Using any other culture could turn the decimal point into a comma and break
 // double.Parse.
@@ -346,9 +346,9 @@ panelName = "_main_panelscd".ToLower(cul);
 CEnhancedButton btnBack = new CEnhancedButton(this);
 btnBack.name = "_" + Other.FixRuntimeControlName("BtnBack","main").ToLower(cul);
 btnBack.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
-btnBack.Top= (int) (50 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+btnBack.Top= (int) (50 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 btnBack.Width= (int) (double.Parse(buttonWidth,cul));
-btnBack.Height= (int) (22 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+btnBack.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 btnBack.Text = "上一天";
 btnBack.BackColor = Color.FromArgb(-2830136);
 btnBack.ForeColor = Color.Black;
@@ -360,9 +360,9 @@ panelName = "_main_panelscd".ToLower(cul);
 CEnhancedButton btnNext = new CEnhancedButton(this);
 btnNext.name = "_" + Other.FixRuntimeControlName("BtnNext","main").ToLower(cul);
 btnNext.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
-btnNext.Top= (int) (100 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+btnNext.Top= (int) (100 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 btnNext.Width= (int) (double.Parse(buttonWidth,cul));
-btnNext.Height= (int) (22 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+btnNext.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 btnNext.Text = "下一天";
 btnNext.BackColor = Color.FromArgb(-2830136);
 btnNext.ForeColor = Color.Black;
@@ -374,9 +374,9 @@ panelName = "_main_panelscd".ToLower(cul);
 CEnhancedCombo comFile = new CEnhancedCombo(this);
 comFile.name = "_" + Other.FixRuntimeControlName("ComFile","main").ToLower(cul);
 comFile.Left= (int)((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul) - 12);
-comFile.Top= (int) (150 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+comFile.Top= (int) (150 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 comFile.Width= (int) (double.Parse(buttonWidth,cul) + 12);
-comFile.Height= (int) (22 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+comFile.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 comFile.BackColor = Color.White;
 comFile.ForeColor = Color.Black;
 ((Control) htControls["_"+ panelName]).Controls.Add(comFile);
@@ -387,9 +387,9 @@ panelName = "_main_panelscd".ToLower(cul);
 CEnhancedButton btnSave = new CEnhancedButton(this);
 btnSave.name = "_" + Other.FixRuntimeControlName("BtnSave","main").ToLower(cul);
 btnSave.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
-btnSave.Top= (int) (200 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+btnSave.Top= (int) (200 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 btnSave.Width= (int) (double.Parse(buttonWidth,cul));
-btnSave.Height= (int) (22 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+btnSave.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 btnSave.Text = "保存";
 btnSave.BackColor = Color.FromArgb(-2830136);
 btnSave.ForeColor = Color.Black;
@@ -401,9 +401,9 @@ panelName = "_main_panelscd".ToLower(cul);
 CEnhancedButton btnExit = new CEnhancedButton(this);
 btnExit.name = "_" + Other.FixRuntimeControlName("BtnExit","main").ToLower(cul);
 btnExit.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
-btnExit.Top= (int) (250 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+btnExit.Top= (int) (250 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 btnExit.Width= (int) (double.Parse(buttonWidth,cul));
-btnExit.Height= (int) (22 * (double) ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
+btnExit.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 btnExit.Text = "退出";
 btnExit.BackColor = Color.FromArgb(-2830136);
 btnExit.ForeColor = Color.Black;
@@ -421,7 +421,7 @@ while(rowIndex <= rowCount) {
 	panelName = "_main_panelscd".ToLower(cul);
 	CEnhancedTextBox txtNumber = new CEnhancedTextBox(this);
 	txtNumber.name = "_" + Other.FixRuntimeControlName("TxtScd"+ row +"1","main").ToLower(cul);
-	txtNumber.Left= (int) (0);
+	txtNumber.Left= 0;
 	txtNumber.Top= (int) (double.Parse(rowHeight,cul) * (double.Parse(row,cul) - 1));
 	txtNumber.Width= (int) (double.Parse(numberWidth,cul));
 	txtNumber.Height= (int) (double.Parse(rowHeight,cul));
@@ -484,7 +484,7 @@ if ((File.Exists(Path.Combine(b4pdir, @"Schedule.ini")).ToString(cul)).ToLower(c
 }
 // Fills __main_arraylist1 with the *.csv paths found in the scd folder. Only the file names go
 // into the picker, and the loop does nothing when no file is found.
-Other.FileSearch("__main_arraylist1","scd","*.csv").ToString(cul);
+Other.FileSearch("__main_arraylist1","scd","*.csv");
 row = "0"; 
 lastFile = __main_arraylist1.Count - 1; 
 fileIndex = double.Parse(row,cul);
@@ -581,7 +581,7 @@ if ((File.Exists(Path.Combine(b4pdir, @"scd\"+ var__main_fn))).ToString(cul).ToL
 found = false;
 // DayOfWeek.ToString always gives one of the seven English names, so the loop below sets
 // var__main_weeknow to a value from 1 (Monday) to 7 (Sunday) and leaves on its first pass.
-weekdayName = new DateTime((long) DateTime.Now.Ticks).DayOfWeek.ToString();
+weekdayName = DateTime.Now.DayOfWeek.ToString();
 while (true) {
     if (weekdayName == "Monday") {
         var__main_weeknow = 1;
@@ -618,7 +618,7 @@ row = "1";
 rowCount = double.Parse(var__main_row,cul); 
 rowIndex = double.Parse(row,cul);
 while(rowIndex <= rowCount) {
-    ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text = var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)] == null ? "" : var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)];
+    ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text = var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2] == null ? "" : var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2];
     double nextRow = rowIndex = rowIndex + 1;
     row = nextRow.ToString(cul);
 }
@@ -654,16 +654,16 @@ rowIndex = double.Parse(row,cul);
 // The visible day column is written back into var__main_scdvalue before var__main_weeknow changes.
 // Without this, edits to the current day would be lost.
 while(rowIndex <= rowCount) {
-    var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)] = ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text;
+    var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2] = ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text;
     double nextRow = rowIndex = rowIndex + 1;
     row = nextRow.ToString(cul);
 }
-var__main_weeknow = (int) (var__main_weeknow - 1);
+var__main_weeknow = var__main_weeknow - 1;
 row = "1"; 
 rowCount = double.Parse(var__main_row,cul); 
 rowIndex = double.Parse(row,cul);
 while(rowIndex <= rowCount) {
-    ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text = var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)] == null ? "" : var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)];
+    ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text = var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2] == null ? "" : var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2];
     double nextRow = rowIndex = rowIndex + 1;
     row = nextRow.ToString(cul);
 }
@@ -689,16 +689,16 @@ row = "1";
 rowCount = double.Parse(var__main_row,cul); 
 rowIndex = double.Parse(row,cul);
 while(rowIndex <= rowCount) {
-    var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)] = ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text;
+    var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2] = ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text;
     double nextRow = rowIndex = rowIndex + 1;
     row = nextRow.ToString(cul);
 }
-var__main_weeknow = (int) (var__main_weeknow + 1);
+var__main_weeknow = var__main_weeknow + 1;
 row = "1"; 
 rowCount = double.Parse(var__main_row,cul); 
 rowIndex = double.Parse(row,cul);
 while(rowIndex <= rowCount) {
-    ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text = var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)] == null ? "" : var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)];
+    ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text = var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2] == null ? "" : var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2];
     double nextRow = rowIndex = rowIndex + 1;
     row = nextRow.ToString(cul);
 }
@@ -742,7 +742,7 @@ row = "1";
 rowCount = double.Parse(var__main_row,cul); 
 rowIndex = double.Parse(row,cul);
 while(rowIndex <= rowCount) {
-    var__main_scdvalue[(int) (double.Parse(row,cul)),(int) ((double) var__main_weeknow + 2)] = ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text;
+    var__main_scdvalue[(int) (double.Parse(row,cul)),var__main_weeknow + 2] = ((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Text;
     double nextRow = rowIndex = rowIndex + 1;
     row = nextRow.ToString(cul);
 }
@@ -775,7 +775,7 @@ if ((File.Exists(Path.Combine(b4pdir, @"scd\"+ var__main_scdfile))).ToString(cul
             double nextCol = colIndex = colIndex + 1;
             col = nextCol.ToString(cul);
         }
-        ((StreamWriter) htStreams["_main_c1"]).WriteLine(Other.SubString(line, 0,(int) (line.Length - 1)));
+        ((StreamWriter) htStreams["_main_c1"]).WriteLine(Other.SubString(line, 0,line.Length - 1));
         double nextRow = rowIndex = rowIndex + 1;
         row = nextRow.ToString(cul);
     }
@@ -809,7 +809,7 @@ private string __main_timer1_tick() {
 string result = "";
 
 try{
-((CEnhancedLabel) htControls["_" + Other.FixRuntimeControlName("LblNow","main").ToLower(cul)]).Text = new DateTime((long) DateTime.Now.Ticks).ToString(timeFormat,cul);
+((CEnhancedLabel) htControls["_" + Other.FixRuntimeControlName("LblNow","main").ToLower(cul)]).Text = DateTime.Now.ToString(timeFormat,cul);
 result = "";
 ; // end of sub '_Timer1_Tick'
 } catch (Exception sm){
@@ -850,7 +850,7 @@ private string __main_menuabout_click() {
 string result = "";
 
 try{
-((int) MessageBox.Show("SchedulePPC1.0" + "\r" + "示例工作室® 2011.2©" + "\r" + "blog.example/schedule" + "\r" + "author@mail.example" + "\r" + "shop.example","",MessageBoxButtons.OK,MessageBoxIcon.Question,MessageBoxDefaultButton.Button1)).ToString(cul);
+MessageBox.Show("SchedulePPC1.0" + "\r" + "示例工作室® 2011.2©" + "\r" + "blog.example/schedule" + "\r" + "author@mail.example" + "\r" + "shop.example","",MessageBoxButtons.OK,MessageBoxIcon.Question,MessageBoxDefaultButton.Button1);
 result = "";
 ; // end of sub '_MenuAbout_Click'
 } catch (Exception sm){
@@ -866,7 +866,7 @@ try{
 if (__main_menuupdown.Text == "↑") {
     // Moves the panel up by half the usable height, which brings the lower rows into view. The
     // arrow text is what the next click toggles on.
-    __main_panelscd.Top = (int)((double)((0 - (Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY/2))*fixY);
+    __main_panelscd.Top = (int)((0 - (Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY/2)*fixY);
     __main_menuupdown.Text = "↓";
 }
 else {
