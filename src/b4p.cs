@@ -298,7 +298,6 @@ string buttonWidth = "";
 string rowHeight = "";
 string row = "";
 string iniLine = "";
-string panelName = "";
 double rowCount = 0;
 double rowIndex = 0;
 double lastFile = 0;
@@ -323,7 +322,6 @@ rowHeight = (23 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 
 // The sizes are kept as strings formatted with the en-US culture and parsed back with the same
 // culture. Using any other culture could turn the decimal point into a comma and break
 // double.Parse.
-panelName = "_main_panelscd".ToLower(cul);
 CEnhancedLabel lblNow = new CEnhancedLabel(this);
 lblNow.name = "_" + Other.FixRuntimeControlName("LblNow","main").ToLower(cul);
 lblNow.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
@@ -333,16 +331,15 @@ lblNow.Height= 22;
 lblNow.Text = "";
 lblNow.BackColor = Color.FromArgb(-2830136);
 lblNow.ForeColor = Color.Black;
-((Control) htControls["_"+ panelName]).Controls.Add(lblNow);
+__main_panelscd.Controls.Add(lblNow);
 // Hashtable.Add throws on a duplicate key, so any earlier entry with the same name is removed
 // first.
 htControls.Remove(lblNow.name);
 htControls.Add(lblNow.name,lblNow);
-((CEnhancedLabel) htControls["_" + Other.FixRuntimeControlName("LblNow","main").ToLower(cul)]).Font = new Font(((CEnhancedLabel) htControls["_" + Other.FixRuntimeControlName("LblNow","main").ToLower(cul)]).Font.Name,11,((CEnhancedLabel) htControls["_" + Other.FixRuntimeControlName("LblNow","main").ToLower(cul)]).Font.Style);
+lblNow.Font = new Font(lblNow.Font.Name,11,lblNow.Font.Style);
 // The clock starts only after the label exists, because the tick handler looks the label up by
 // name.
-__main_timer1.Enabled = bool.Parse("true".ToLower(cul));
-panelName = "_main_panelscd".ToLower(cul);
+__main_timer1.Enabled = true;
 CEnhancedButton btnBack = new CEnhancedButton(this);
 btnBack.name = "_" + Other.FixRuntimeControlName("BtnBack","main").ToLower(cul);
 btnBack.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
@@ -352,11 +349,10 @@ btnBack.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) 
 btnBack.Text = "上一天";
 btnBack.BackColor = Color.FromArgb(-2830136);
 btnBack.ForeColor = Color.Black;
-((Control) htControls["_"+ panelName]).Controls.Add(btnBack);
+__main_panelscd.Controls.Add(btnBack);
 htControls.Remove(btnBack.name);
 htControls.Add(btnBack.name,btnBack);
 btnBack.AddEvents();
-panelName = "_main_panelscd".ToLower(cul);
 CEnhancedButton btnNext = new CEnhancedButton(this);
 btnNext.name = "_" + Other.FixRuntimeControlName("BtnNext","main").ToLower(cul);
 btnNext.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
@@ -366,11 +362,10 @@ btnNext.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) 
 btnNext.Text = "下一天";
 btnNext.BackColor = Color.FromArgb(-2830136);
 btnNext.ForeColor = Color.Black;
-((Control) htControls["_"+ panelName]).Controls.Add(btnNext);
+__main_panelscd.Controls.Add(btnNext);
 htControls.Remove(btnNext.name);
 htControls.Add(btnNext.name,btnNext);
 btnNext.AddEvents();
-panelName = "_main_panelscd".ToLower(cul);
 CEnhancedCombo comFile = new CEnhancedCombo(this);
 comFile.name = "_" + Other.FixRuntimeControlName("ComFile","main").ToLower(cul);
 comFile.Left= (int)((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul) - 12);
@@ -379,11 +374,10 @@ comFile.Width= (int) (double.Parse(buttonWidth,cul) + 12);
 comFile.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY) / 348);
 comFile.BackColor = Color.White;
 comFile.ForeColor = Color.Black;
-((Control) htControls["_"+ panelName]).Controls.Add(comFile);
+__main_panelscd.Controls.Add(comFile);
 htControls.Remove(comFile.name);
 htControls.Add(comFile.name,comFile);
 comFile.AddEvents();
-panelName = "_main_panelscd".ToLower(cul);
 CEnhancedButton btnSave = new CEnhancedButton(this);
 btnSave.name = "_" + Other.FixRuntimeControlName("BtnSave","main").ToLower(cul);
 btnSave.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
@@ -393,11 +387,10 @@ btnSave.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) 
 btnSave.Text = "保存";
 btnSave.BackColor = Color.FromArgb(-2830136);
 btnSave.ForeColor = Color.Black;
-((Control) htControls["_"+ panelName]).Controls.Add(btnSave);
+__main_panelscd.Controls.Add(btnSave);
 htControls.Remove(btnSave.name);
 htControls.Add(btnSave.name,btnSave);
 btnSave.AddEvents();
-panelName = "_main_panelscd".ToLower(cul);
 CEnhancedButton btnExit = new CEnhancedButton(this);
 btnExit.name = "_" + Other.FixRuntimeControlName("BtnExit","main").ToLower(cul);
 btnExit.Left= (int) (0.96*((Screen.PrimaryScreen.Bounds.Width / fixX) - double.Parse(buttonWidth,cul)));
@@ -407,7 +400,7 @@ btnExit.Height= (int) (22 * ((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) 
 btnExit.Text = "退出";
 btnExit.BackColor = Color.FromArgb(-2830136);
 btnExit.ForeColor = Color.Black;
-((Control) htControls["_"+ panelName]).Controls.Add(btnExit);
+__main_panelscd.Controls.Add(btnExit);
 htControls.Remove(btnExit.name);
 htControls.Add(btnExit.name,btnExit);
 btnExit.AddEvents();
@@ -418,7 +411,6 @@ row = "1";
 rowCount = double.Parse(var__main_row,cul);
 rowIndex = double.Parse(row,cul);
 while(rowIndex <= rowCount) {
-	panelName = "_main_panelscd".ToLower(cul);
 	CEnhancedTextBox txtNumber = new CEnhancedTextBox(this);
 	txtNumber.name = "_" + Other.FixRuntimeControlName("TxtScd"+ row +"1","main").ToLower(cul);
 	txtNumber.Left= 0;
@@ -428,12 +420,11 @@ while(rowIndex <= rowCount) {
 	txtNumber.Text = "";
 	txtNumber.BackColor = Color.White;
 	txtNumber.ForeColor = Color.Black;
-	((Control) htControls["_"+ panelName]).Controls.Add(txtNumber);
+	__main_panelscd.Controls.Add(txtNumber);
 	htControls.Remove(txtNumber.name);
 	htControls.Add(txtNumber.name,txtNumber);
 	txtNumber.AddEvents();
-	((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"1","main").ToLower(cul)]).Font = new Font(((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"1","main").ToLower(cul)]).Font.Name,11,((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"1","main").ToLower(cul)]).Font.Style);
-	panelName = "_main_panelscd".ToLower(cul);
+	txtNumber.Font = new Font(txtNumber.Font.Name,11,txtNumber.Font.Style);
 	CEnhancedTextBox txtSubject = new CEnhancedTextBox(this);
 	txtSubject.name = "_" + Other.FixRuntimeControlName("TxtScd"+ row +"2","main").ToLower(cul);
 	txtSubject.Left= (int) (double.Parse(numberWidth,cul));
@@ -443,12 +434,11 @@ while(rowIndex <= rowCount) {
 	txtSubject.Text = "";
 	txtSubject.BackColor = Color.White;
 	txtSubject.ForeColor = Color.Black;
-	((Control) htControls["_"+ panelName]).Controls.Add(txtSubject);
+	__main_panelscd.Controls.Add(txtSubject);
 	htControls.Remove(txtSubject.name);
 	htControls.Add(txtSubject.name,txtSubject);
 	txtSubject.AddEvents();
-	((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"2","main").ToLower(cul)]).Font = new Font(((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"2","main").ToLower(cul)]).Font.Name,11,((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"2","main").ToLower(cul)]).Font.Style);
-	panelName = "_main_panelscd".ToLower(cul);
+	txtSubject.Font = new Font(txtSubject.Font.Name,11,txtSubject.Font.Style);
 	CEnhancedTextBox txtToday = new CEnhancedTextBox(this);
 	txtToday.name = "_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul);
 	txtToday.Left= (int) (double.Parse(numberWidth,cul) + double.Parse(subjectWidth,cul));
@@ -458,11 +448,11 @@ while(rowIndex <= rowCount) {
 	txtToday.Text = "";
 	txtToday.BackColor = Color.White;
 	txtToday.ForeColor = Color.Black;
-	((Control) htControls["_"+ panelName]).Controls.Add(txtToday);
+	__main_panelscd.Controls.Add(txtToday);
 	htControls.Remove(txtToday.name);
 	htControls.Add(txtToday.name,txtToday);
 	txtToday.AddEvents();
-	((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Font = new Font(((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Font.Name,11,((CEnhancedTextBox) htControls["_" + Other.FixRuntimeControlName("TxtScd"+ row +"3","main").ToLower(cul)]).Font.Style);
+	txtToday.Font = new Font(txtToday.Font.Name,11,txtToday.Font.Style);
 	// The row counter is kept both as a double and as a string, because the string form goes into
 	// the control names. Both must advance together.
 	double nextRow = rowIndex = rowIndex + 1;
@@ -470,7 +460,7 @@ while(rowIndex <= rowCount) {
 }
 // Schedule.ini holds the last file used on its first line. If that line is missing, the file name
 // becomes "@eof@", which matches no picker entry, so nothing is preselected.
-if ((File.Exists(Path.Combine(b4pdir, @"Schedule.ini")).ToString(cul)).ToLower(cul) == "true") {
+if (File.Exists(Path.Combine(b4pdir, @"Schedule.ini"))) {
 	htStreams.Add("_main_c1", new CStreamReader(Path.Combine(b4pdir, @"Schedule.ini"), Encoding.UTF8));
 	iniLine = ((StreamReader) htStreams["_main_c1"]).ReadLine();
 	var__main_scdfile = iniLine == null ? "@eof@" : iniLine;
@@ -489,10 +479,10 @@ row = "0";
 lastFile = __main_arraylist1.Count - 1; 
 fileIndex = double.Parse(row,cul);
 while(fileIndex <= lastFile) {
-    ((CEnhancedCombo) htControls["__main_comfile"]).Items.Add(Path.GetFileName(__main_arraylist1[int.Parse(row,cul)].ToString()));
+    comFile.Items.Add(Path.GetFileName(__main_arraylist1[int.Parse(row,cul)].ToString()));
     // An empty last-file name also matches an entry named "0", because LCompareEqual treats a left
     // "" as equal to "0".
-    if (LCompareEqual(var__main_scdfile, ((CEnhancedCombo) htControls["__main_comfile"]).Items[int.Parse(row,cul)].ToString())) ((CEnhancedCombo) htControls["__main_comfile"]).SelectedIndex = int.Parse(row,cul);
+    if (LCompareEqual(var__main_scdfile, comFile.Items[int.Parse(row,cul)].ToString())) comFile.SelectedIndex = int.Parse(row,cul);
     double nextFile = fileIndex = fileIndex + 1;
     row = nextFile.ToString(cul);
 }
@@ -526,7 +516,7 @@ string result = "";
 try{
 // When the file does not exist, the grid and the stored values keep their previous contents and
 // only the weekday column is refreshed.
-if ((File.Exists(Path.Combine(b4pdir, @"scd\"+ var__main_fn))).ToString(cul).ToLower(cul) == "true") {
+if (File.Exists(Path.Combine(b4pdir, @"scd\"+ var__main_fn))) {
     htStreams.Add("_main_c1", new CStreamReader(Path.Combine(b4pdir, @"scd\"+ var__main_fn), Encoding.UTF8));
     line = ((StreamReader) htStreams["_main_c1"]).ReadLine();
     line = line == null ? "@eof@" : line;
@@ -748,7 +738,7 @@ while(rowIndex <= rowCount) {
 }
 // The save only overwrites a file that already exists. Schedule.ini is likewise updated only if it
 // is already present.
-if ((File.Exists(Path.Combine(b4pdir, @"scd\"+ var__main_scdfile))).ToString(cul).ToLower(cul) == "true") {
+if (File.Exists(Path.Combine(b4pdir, @"scd\"+ var__main_scdfile))) {
     htStreams.Add("_main_c1", new CStreamWriter(Path.Combine(b4pdir, @"scd\"+ var__main_scdfile), false, Encoding.UTF8));
     ((StreamWriter) htStreams["_main_c1"]).WriteLine(var__main_row + "," + var__main_col);
     row = "1"; 
@@ -785,7 +775,7 @@ if ((File.Exists(Path.Combine(b4pdir, @"scd\"+ var__main_scdfile))).ToString(cul
        GC.Collect();
     }
 }
-if ((File.Exists(Path.Combine(b4pdir, @"Schedule.ini"))).ToString(cul).ToLower(cul) == "true") {
+if (File.Exists(Path.Combine(b4pdir, @"Schedule.ini"))) {
     htStreams.Add("_main_c1", new CStreamWriter(Path.Combine(b4pdir, @"Schedule.ini"), false, Encoding.UTF8));
     ((StreamWriter) htStreams["_main_c1"]).WriteLine(var__main_scdfile);
     if (htStreams.Contains("_main_c1")) {
