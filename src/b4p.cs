@@ -487,7 +487,6 @@ while(fileIndex <= lastFile) {
     row = nextFile.ToString(cul);
 }
 result = "";
-; // end of sub 'app_start'
 } catch (Exception sm){
 ShowError(sm,"_main_app_start");
 result = "";
@@ -613,7 +612,6 @@ while(rowIndex <= rowCount) {
     row = nextRow.ToString(cul);
 }
 result = "";
-; // end of sub 'scd'
 } catch (Exception sm){
 // A read that fails part way still closes the file and frees the "_main_c1" key for the next
 // file sub.
@@ -785,7 +783,6 @@ if (File.Exists(Path.Combine(b4pdir, @"Schedule.ini"))) {
     }
 }
 result = "";
-; // end of sub '_BtnSave_Click'
 } catch (Exception sm){
 ShowError(sm,"_main_btnsave_click");
 result = "";
@@ -801,7 +798,6 @@ string result = "";
 try{
 ((CEnhancedLabel) htControls["_" + Other.FixRuntimeControlName("LblNow","main").ToLower(cul)]).Text = DateTime.Now.ToString(timeFormat,cul);
 result = "";
-; // end of sub '_Timer1_Tick'
 } catch (Exception sm){
 ShowError(sm,"_main_timer1_tick");
 result = "";
@@ -842,7 +838,6 @@ string result = "";
 try{
 MessageBox.Show("SchedulePPC1.0" + "\r" + "示例工作室® 2011.2©" + "\r" + "blog.example/schedule" + "\r" + "author@mail.example" + "\r" + "shop.example","",MessageBoxButtons.OK,MessageBoxIcon.Question,MessageBoxDefaultButton.Button1);
 result = "";
-; // end of sub '_MenuAbout_Click'
 } catch (Exception sm){
 ShowError(sm,"_main_menuabout_click");
 result = "";
@@ -860,11 +855,10 @@ if (__main_menuupdown.Text == "↑") {
     __main_menuupdown.Text = "↓";
 }
 else {
-    __main_panelscd.Top = (int)(0*fixY);
+    __main_panelscd.Top = 0;
     __main_menuupdown.Text = "↑";
 }
 result = "";
-; // end of sub '_MenuUpDown_Click'
 } catch (Exception sm){
 ShowError(sm,"_main_menuupdown_click");
 result = "";
