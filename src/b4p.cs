@@ -633,7 +633,7 @@ double rowCount = 0;
 double rowIndex = 0;
 
 try{
-if (LCompareEqual(var__main_weeknow.ToString(cul),"1")) {
+if (var__main_weeknow == 1) {
     return "";
 }
 row = "1"; 
@@ -670,7 +670,7 @@ double rowCount = 0;
 double rowIndex = 0;
 
 try{
-if (LCompareEqual(var__main_weeknow.ToString(cul),"7")) {
+if (var__main_weeknow == 7) {
     return "";
 }
 row = "1"; 
